@@ -36,8 +36,8 @@ public class GenaraEnemigos : MonoBehaviour
                 PorArriba = !PorArriba;
 
                 // The integer max is exclusive, so EnemigosPrefab needs at least six entries.
-                int Enemigo = Random.Range(0, 6);
-                var Bala = Instantiate(EnemigosPrefab[Enemigo], new Vector3(XRandom, 0f, ZPosition), Quaternion.identity);
+                int IndiceEnemigo = Random.Range(0, 6);
+                var Bala = Instantiate(EnemigosPrefab[IndiceEnemigo], new Vector3(XRandom, 0f, ZPosition), Quaternion.identity);
                 Bala.transform.LookAt(Carrito.transform.position);
             }
         }
